@@ -109,9 +109,6 @@ public class AudioManager : MonoBehaviour {
 		}
 	}
 
-	/// <summary>
-	/// Assigns clip, volume and loop but never starts playback.
-	/// </summary>
 	public void PlayMusic(MusicType a_type, AudioSource a_source, bool a_loop)
 	{
 		MusicData soundTrack = m_soundTracks.Find(x => x.m_type == a_type);
@@ -119,6 +116,7 @@ public class AudioManager : MonoBehaviour {
 		a_source.clip = soundTrack.m_clips[index].m_clip;
 		a_source.volume = soundTrack.m_clips[index].m_volume;
 		a_source.loop = a_loop;
+		a_source.Play(soundTrack.m_clips[index].m_delay);
 	}
     public void PlayMusic(MusicType a_type, AudioSource a_source)
 	{

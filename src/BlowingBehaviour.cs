@@ -45,6 +45,7 @@ public class BlowingBehaviour : MonoBehaviour
 
     void Update()
     {
+        m_collider.radius = m_reach;
     }
 
     void FixedUpdate()
@@ -65,8 +66,6 @@ public class BlowingBehaviour : MonoBehaviour
                 }
                 Vector3 L_directionToBlowIn = (L_pos - transform.position);
                 float L_distanceToLeaf = L_directionToBlowIn.magnitude;
-                // The trigger radius is set from the base reach once at start, so a larger reach
-                // from a pickup cannot reach past that sphere.
                 if (L_distanceToLeaf > m_reach)
                 {
                     continue;

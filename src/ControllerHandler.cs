@@ -65,9 +65,13 @@ public class ControllerHandler : MonoBehaviour {
 		{
 			if (controllers[i].rumbling)
 			{
-				// Vibration is set again every physics step while rumbling is on; clearing the
-				// flag alone doesn't stop a motor that is already spinning.
+				// Vibration is set again every physics step while rumbling is on, and cleared once
+				// it is off.
 				GamePad.SetVibration(controllers[i].index, controllers[i].rumblingStrength, controllers[i].rumblingStrength);
+			}
+			else
+			{
+				GamePad.SetVibration((PlayerIndex)i, 0, 0);
 			}
 		}
 	}

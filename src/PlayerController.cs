@@ -18,7 +18,7 @@ public class PlayerController : MonoBehaviour
     [SerializeField] private UnityEngine.AudioSource m_audioSourceBlower;
     [SerializeField] private Animator m_animator;
 
-    private LeafSpawningSystem m_leafSpawningSystem;
+    [SerializeField] private LeafSpawningSystem m_leafSpawningSystem;
     private CharacterController m_charController;
 
     [SerializeField] SkinnedMeshRenderer m_playerColorSKinned;
@@ -56,6 +56,11 @@ public class PlayerController : MonoBehaviour
 
         var material_ = Resources.Load<Material>("Material/TaterLeafblower" + (m_playerNumber + 1));
         Debug.Log("Setting mat " + material_.name);
+        m_playerColorSKinned.material = material_;
+        foreach (MeshRenderer mesh in m_playerColorMeshes)
+        {
+            mesh.material = material_;
+        }
     }
 
     void LateUpdate()
