@@ -26,10 +26,15 @@ public static class Scenes
         Host.Frame(new KeyCode[0]);
     }
 
-    // Sets a field as the engine's loader does, private [SerializeField] fields too.
+    // Sets a field as the engine's loader does: public ones and private [SerializeField] ones only.
     static void Set(object a_target, string a_field, object a_value)
     {
-        a_target.GetType().GetField(a_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(a_target, a_value);
+        FieldInfo L_field = a_target.GetType().GetField(a_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        if (!L_field.IsPublic && !L_field.IsDefined(typeof(SerializeField)))
+        {
+            throw new System.ArgumentException(a_field + " is not serialized, so the engine's loader can't set it");
+        }
+        L_field.SetValue(a_target, a_value);
     }
 
     static GameObject Make(string a_name, Transform a_parent, float a_x = 0, float a_y = 0, float a_z = 0)
