@@ -10,12 +10,11 @@ using XInputDotNetPure;
 
 public static class Program
 {
-    static HashSet<int> s_plugged = new HashSet<int>();
+    internal static HashSet<int> s_plugged = new HashSet<int>();
 
     public static void Main()
     {
         Scenes.Start();
-        s_plugged.Clear();
         Console.WriteLine(Show());
         string L_line;
         while ((L_line = Console.ReadLine()) != null)
@@ -29,10 +28,6 @@ public static class Program
     // Keys by KeyCode name, pad tokens such as pad1:A or pad1:LX=0.8, and *N to run N frames.
     public static void Step(string a_line)
     {
-        if (Host.frameCount <= 1)
-        {
-            s_plugged.Clear();
-        }
         List<KeyCode> L_keys = new List<KeyCode>();
         GamePadState[] L_pads = new GamePadState[4];
         int L_frames = 1;

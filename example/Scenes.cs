@@ -18,6 +18,7 @@ public static class Scenes
     {
         Host.Reset();
         GamePad.Reset();
+        Program.s_plugged.Clear();
         Host.MakeAssets(MakeAssets);
         Host.AddScene("Join", JoinScene);
         Host.AddScene(c_twoPlayerLevel, () => Level(2));

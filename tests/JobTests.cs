@@ -12,14 +12,14 @@ using State = GameManager.GameState;
 // One test a job of shared/JOBS.md, through the example's scenes and input.
 public class JobTests
 {
-    public static T[] All<T>() where T : Object => Object.FindObjectsOfType<T>();
-    public static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
-    public static UIScript UI => GameManager.m_main.m_UImanager;
-    public static PlayerController Player(int a_number) => All<PlayerController>().First(p => p.m_playerNumber == a_number);
-    public static BlowingBehaviour Blower(int a_number) => Player(a_number).gameObject.GetComponentInChildren<BlowingBehaviour>();
-    public static T Field<T>(object a_object, string a_name) => (T)a_object.GetType().GetField(a_name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(a_object);
+    internal static T[] All<T>() where T : Object => Object.FindObjectsOfType<T>();
+    internal static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+    internal static UIScript UI => GameManager.m_main.m_UImanager;
+    internal static PlayerController Player(int a_number) => All<PlayerController>().First(p => p.m_playerNumber == a_number);
+    internal static BlowingBehaviour Blower(int a_number) => Player(a_number).gameObject.GetComponentInChildren<BlowingBehaviour>();
+    internal static T Field<T>(object a_object, string a_name) => (T)a_object.GetType().GetField(a_name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(a_object);
 
-    public static void Steps(params string[] a_lines)
+    internal static void Steps(params string[] a_lines)
     {
         foreach (string L_line in a_lines)
         {
@@ -28,7 +28,7 @@ public class JobTests
     }
 
     // Four players joined by keyboard and playing in scene 0.
-    public static void Play()
+    internal static void Play()
     {
         Scenes.Start();
         Steps("Space", "Return");
@@ -165,7 +165,7 @@ public class JobTests
         Assert.Equal(L_blower + new Vector3(2, -0.5f, 0.5f), L_leaves[1].transform.position);
     }
 
-    public static LeafSpawnPoint Nearest(GameObject a_leaf)
+    internal static LeafSpawnPoint Nearest(GameObject a_leaf)
     {
         Vector3 L_position = a_leaf.transform.position;
         return Find<Spawningscript>().m_spawnPoints.OrderBy(p => new Vector3(p.transform.position.x - L_position.x, 0, p.transform.position.z - L_position.z).magnitude).First();
@@ -243,14 +243,14 @@ public class JobTests
         Assert.Equal(4, All<PlayerController>().Length);
     }
 
-    public static readonly Dictionary<string, string> s_icons = new Dictionary<string, string>
+    internal static readonly Dictionary<string, string> s_icons = new Dictionary<string, string>
     {
         { "PickupConeIncrease(Clone)", "UIPickUpTextureUpgrade" }, { "PickupConeDecrease(Clone)", "UIPickUpTextureDowngrade" },
         { "PickupBlowPowerIncrease(Clone)", "UIPickUpTextureFuel" }, { "PickupBlowPowerDecrease(Clone)", "UIPickUpTextureSabotage" },
     };
 
     // A player walks in; the pickup's effect holds for its duration, then all is undone.
-    public static void Claim(PickUp a_pickUp)
+    internal static void Claim(PickUp a_pickUp)
     {
         BlowingBehaviour L_blower = Blower(0);
         Player(0).transform.position = a_pickUp.transform.position;
