@@ -118,9 +118,9 @@ public class RuleTests
     }
 
     [Fact]
-    public void DebuffPickUpIsUndoneAfterItsDuration()
+    public void BuffPickUpIsUndoneAfterItsDuration()
     {
         Play();
-        Claim(Object.Instantiate(Resources.Load<GameObject>("Pickup/PickupConeDecrease"), new Vector3(0, 0, -10), Quaternion.identity).GetComponent<PickUp>());
+        Claim(Object.Instantiate(Resources.Load<GameObject>("Pickup/PickupBlowPowerIncrease"), new Vector3(0, 0, -10), Quaternion.identity).GetComponent<PickUp>());
     }
 }

@@ -84,7 +84,7 @@ namespace UnityEngine
     public class Sprite : Object { }
 
     // Clips last 0 s: a one-shot or unlooped play ends at once, a looped play lasts until Stop.
-    public class AudioSource : Behaviour
+    public class AudioSource : Component
     {
         public AudioClip clip;
         public float volume = 1;
@@ -110,7 +110,7 @@ namespace UnityEngine
         public void Stop() => m_playing = false;
     }
 
-    public class Animator : Behaviour
+    public class Animator : Component
     {
         Dictionary<string, object> m_parameters = new Dictionary<string, object>();
 
@@ -136,7 +136,7 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         Mesh m_mesh;
-        public Mesh mesh { get => m_mesh ??= new Mesh(); set => m_mesh = value; }
+        public Mesh mesh => m_mesh ??= new Mesh();
     }
 
     public class Renderer : Component
@@ -225,10 +225,9 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name;
-        public int buildIndex;
     }
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     // Loads at the start of the next frame, with the builder the host added under that name or index.
     public static class SceneManager

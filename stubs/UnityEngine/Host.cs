@@ -116,7 +116,7 @@ namespace UnityEngine
             {
                 L_object.m_components.ToList().ForEach(Enable);
             }
-            SceneManager.Loaded(new Scene { name = s_scenes[a_index].m_name, buildIndex = a_index });
+            SceneManager.Loaded(new Scene { name = s_scenes[a_index].m_name });
             SendAll("OnLevelWasLoaded", a_index);
         }
 
@@ -140,7 +140,7 @@ namespace UnityEngine
 
         static bool Runs(MonoBehaviour a_behaviour)
         {
-            return !a_behaviour.m_destroyed && a_behaviour.enabled && a_behaviour.gameObject.activeInHierarchy;
+            return !a_behaviour.m_destroyed && a_behaviour.gameObject.activeInHierarchy;
         }
 
         // Start goes once to each behaviour before its first frame message.
@@ -205,12 +205,6 @@ namespace UnityEngine
 
         static void DestroyNow(Object a_object)
         {
-            if (a_object is Component L_component)
-            {
-                L_component.m_destroyed = true;
-                L_component.gameObject.m_components.Remove(L_component);
-                return;
-            }
             GameObject L_root = (GameObject)a_object;
             if (L_root.m_destroyed)
             {
@@ -234,13 +228,13 @@ namespace UnityEngine
         // hierarchy point at the copies.
         internal static T Copy<T>(T a_original, Action<Transform> a_place) where T : Object
         {
-            GameObject L_original = a_original as GameObject ?? ((Component)(Object)a_original).gameObject;
+            GameObject L_original = (GameObject)(Object)a_original;
             Dictionary<Object, Object> L_copies = new Dictionary<Object, Object>();
             GameObject L_copy = CopyTree(L_original, null, L_copies);
             L_copy.name = L_original.name + "(Clone)";
             foreach (KeyValuePair<Object, Object> L_pair in L_copies.Where(p => p.Key is Component && !(p.Key is Transform)))
             {
-                for (Type t = L_pair.Key.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+                for (Type t = L_pair.Key.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
                 {
                     foreach (FieldInfo L_field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {

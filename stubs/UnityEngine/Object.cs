@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -34,7 +33,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object a_object)
         {
-            Transform L_root = (a_object as GameObject ?? ((Component)a_object).gameObject).transform;
+            Transform L_root = ((GameObject)a_object).transform;
             while (L_root.parent != null)
             {
                 L_root = L_root.parent;
@@ -158,12 +157,7 @@ namespace UnityEngine
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
     }
 
-    public class Behaviour : Component
-    {
-        public bool enabled = true;
-    }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         // Runs the routine to its first yield at once; the rest runs after Update each frame.
         public Coroutine StartCoroutine(IEnumerator a_routine)
