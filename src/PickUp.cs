@@ -24,7 +24,7 @@ public class PickUp : MonoBehaviour
     private PlayerController m_player;
     private AudioSource m_audioSource;
 
-    void Start()
+    void Awake()
     {
         m_audioSource = GetComponent<AudioSource>();
         if (!m_audioSource)

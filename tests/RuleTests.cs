@@ -123,4 +123,19 @@ public class RuleTests
         Play();
         Claim(Object.Instantiate(Resources.Load<GameObject>("Pickup/PickupBlowPowerIncrease"), new Vector3(0, 0, -10), Quaternion.identity).GetComponent<PickUp>());
     }
+
+    [Fact]
+    public void PickUpDroppedOnAStandingPlayerIsClaimedAtOnce()
+    {
+        Play();
+        foreach (PickUpSpawner L_spawner in All<PickUpSpawner>())
+        {
+            L_spawner.transform.position = Player(0).transform.position;
+            L_spawner.m_spawnRadius = 0;
+        }
+        Steps("*250");
+        PickUp L_pickUp = All<PickUp>().Single();
+        Assert.Same(Player(0).transform, L_pickUp.transform.parent);
+        Claim(L_pickUp);
+    }
 }
