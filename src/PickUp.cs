@@ -34,12 +34,12 @@ public class PickUp : MonoBehaviour
     }
 
     /// <summary>
-    /// Any player entering claims the pickup; a second entry before it is destroyed triggers it
-    /// again.
+    /// The first player entering claims the pickup; later entries before it is destroyed are
+    /// ignored.
     /// </summary>
     void OnTriggerEnter(Collider a_other)
     {
-        if (a_other.tag == "Player")
+        if (a_other.tag == "Player" && !m_player)
         {
             m_player = a_other.GetComponent<PlayerController>();
             ActivatePickUp();

@@ -32,7 +32,10 @@ public class QuadrantSpawn : LeafSpawnPoint
         {
             if (!m_quadRant[i])
             {
-                SetRandomPosition(a_leaf);
+                if (!SetRandomPosition(a_leaf))
+                {
+                    return;
+                }
                 a_leaf.transform.rotation = Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0); ;
                 a_leaf.SetActive(true);
                 return;
@@ -52,10 +55,15 @@ public class QuadrantSpawn : LeafSpawnPoint
 
     /// <summary>
     /// Picks ring positions until one lands outside every blocked quadrant, recursing on each miss;
-    /// if all four quadrants are blocked it never ends.
+    /// if all four quadrants are blocked no position can pass, so it places nothing and returns
+    /// false.
     /// </summary>
     bool SetRandomPosition(GameObject a_leaf)
     {
+        if (System.Array.IndexOf(m_quadRant, true) < 0)
+        {
+            return false;
+        }
         float L_anglePos = UnityEngine.Random.Range(0.0f, Mathf.PI * 2.0f);
         float L_distPos = UnityEngine.Random.Range(m_innerRadius, m_radius);
         Vector3 L_pos = new Vector3(L_distPos * Mathf.Cos(L_anglePos) + transform.position.x, transform.position.y, L_distPos * Mathf.Sin(L_anglePos) + transform.position.z);

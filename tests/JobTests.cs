@@ -249,7 +249,8 @@ public class JobTests
         { "PickupBlowPowerIncrease(Clone)", "UIPickUpTextureFuel" }, { "PickupBlowPowerDecrease(Clone)", "UIPickUpTextureSabotage" },
     };
 
-    // A player walks in; the pickup's effect holds for its duration, then all is undone.
+    // A player walks in, and a second one after it takes nothing; the pickup's effect holds for
+    // its duration, then all is undone.
     internal static void Claim(PickUp a_pickUp)
     {
         BlowingBehaviour L_blower = Blower(0);
@@ -267,6 +268,9 @@ public class JobTests
         {
             Assert.Equal(L_blower.m_baseMaxBlowStrength * a_pickUp.m_StrengthIncrease, L_blower.m_maxBlowStrength);
         }
+        Player(1).transform.position = a_pickUp.transform.position;
+        Steps("");
+        Assert.Same(Player(0).transform, a_pickUp.transform.parent);
         Player(0).transform.position = new Vector3(0, 0, -14);
         Steps("*" + (int)(a_pickUp.m_duration / 0.02f + 1));
         Assert.True(a_pickUp == null);

@@ -104,6 +104,12 @@ public class RuleTests
                 }
             }
         }
+
+        QuadrantSpawn L_blocked = Find<QuadrantSpawn>();
+        L_blocked.m_quadRant = new bool[4];
+        L_leaf.SetActive(false);
+        L_blocked.SpawnLeaf(L_leaf);
+        Assert.False(L_leaf.activeSelf);
     }
 
     [Fact]
