@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class ButtonFUnctionality : MonoBehaviour
+public class ButtonFunctionality : MonoBehaviour
 {
     // Use this for initialization
     void Start()
