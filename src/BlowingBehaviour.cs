@@ -58,9 +58,9 @@ public class BlowingBehaviour : MonoBehaviour
 
                 // Angle between facing and the leaf in degrees, e.g. a dot of 0.707 gives 45,
                 // which still passes the default cone of 45.
-                float L_forward_dot_PosMinusPlayerPos = Mathf.Acos(Vector3.Dot(transform.forward, (L_pos - transform.position).normalized));
-                L_forward_dot_PosMinusPlayerPos *= Mathf.Rad2Deg;
-                if (L_forward_dot_PosMinusPlayerPos > m_blowingAngle)
+                float L_angleToLeaf = Mathf.Acos(Vector3.Dot(transform.forward, (L_pos - transform.position).normalized));
+                L_angleToLeaf *= Mathf.Rad2Deg;
+                if (L_angleToLeaf > m_blowingAngle)
                 {
                     continue;
                 }

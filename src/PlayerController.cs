@@ -87,9 +87,9 @@ public class PlayerController : MonoBehaviour
             Quaternion lookRotation = Quaternion.LookRotation(lookAt, Vector3.up);
             // Turns an eighth of the way per frame-second toward the stick, then pitch and roll
             // are zeroed so the player stays upright.
-            Quaternion toRotiation = Quaternion.Slerp(transform.rotation, lookRotation, Time.deltaTime * 8);
-            toRotiation.eulerAngles = new Vector3(0, toRotiation.eulerAngles.y, 0);
-            transform.rotation = toRotiation;
+            Quaternion toRotation = Quaternion.Slerp(transform.rotation, lookRotation, Time.deltaTime * 8);
+            toRotation.eulerAngles = new Vector3(0, toRotation.eulerAngles.y, 0);
+            transform.rotation = toRotation;
 
             m_blowingBehaviour.m_isBlowing = true;
         }

@@ -45,12 +45,12 @@ public class UIScript : MonoBehaviour
     /// </summary>
     void OnLevelWasLoaded(int level)
     {
-	    GardenSpaces score = FindObjectOfType<GardenSpaces>();
-	    if (score != null)
+	    GardenSpaces spaces = FindObjectOfType<GardenSpaces>();
+	    if (spaces != null)
 	    {
 		    for (int i = 0; i < 4; ++i)
 		    {
-			    if (i < score.m_centers.Length)
+			    if (i < spaces.m_centers.Length)
 			    {
 				    m_sliders[i].gameObject.SetActive(true);
 			    }
