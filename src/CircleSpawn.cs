@@ -25,7 +25,7 @@ public class CircleSpawn : LeafSpawnPoint
         float L_anglePos = UnityEngine.Random.Range(0.0f, Mathf.PI * 2.0f);
         float L_distPos = UnityEngine.Random.Range(m_innerRadius, m_radius);
         a_leaf.transform.position = new Vector3(L_distPos * Mathf.Cos(L_anglePos) + transform.position.x, transform.position.y, L_distPos * Mathf.Sin(L_anglePos) + transform.position.z);
-        a_leaf.transform.rotation = Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0); ;
+        a_leaf.transform.rotation = Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0);
         a_leaf.SetActive(true);
     }
 }

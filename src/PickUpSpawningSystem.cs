@@ -68,6 +68,6 @@ public class PickUpSpawningSystem : MonoBehaviour {
         Vector3 radiusDirection_ = new Vector3(Random.value - 0.5f, 0.0f, Random.value - 0.5f).normalized;
 
         Vector3 positionToSpawn_ = spawner_.transform.position + (radiusDirection_ * spawnRadius);
-        GameObject pickup_ = Instantiate(Resources.Load<GameObject>(m_pickupOptions[Random.Range(0, m_pickupOptions.Count)].m_pickupPrefabPath), positionToSpawn_, Quaternion.identity);
+        Instantiate(Resources.Load<GameObject>(m_pickupOptions[Random.Range(0, m_pickupOptions.Count)].m_pickupPrefabPath), positionToSpawn_, Quaternion.identity);
     }
 }

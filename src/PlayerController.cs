@@ -14,8 +14,8 @@ public class PlayerController : MonoBehaviour
     public int m_playerNumber;
 
     [SerializeField] private BlowingBehaviour m_blowingBehaviour;
-    [SerializeField] private UnityEngine.AudioSource m_audioSourceFeet;
-    [SerializeField] private UnityEngine.AudioSource m_audioSourceBlower;
+    [SerializeField] private AudioSource m_audioSourceFeet;
+    [SerializeField] private AudioSource m_audioSourceBlower;
     [SerializeField] private Animator m_animator;
 
     [SerializeField] private LeafSpawningSystem m_leafSpawningSystem;

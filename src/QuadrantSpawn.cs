@@ -36,13 +36,13 @@ public class QuadrantSpawn : LeafSpawnPoint
                 {
                     return;
                 }
-                a_leaf.transform.rotation = Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0); ;
+                a_leaf.transform.rotation = Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0);
                 a_leaf.SetActive(true);
                 return;
             }
         }
         SetPositionInCircle(a_leaf);
-        a_leaf.transform.rotation = Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0); ;
+        a_leaf.transform.rotation = Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0);
         a_leaf.SetActive(true);
     }
 

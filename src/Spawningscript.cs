@@ -26,7 +26,7 @@ public class Spawningscript : MonoBehaviour
         // The whole pool is made once; leaves are never created later, only reused when inactive.
         for (int i = 0; i < m_numMaxLeafs; i++)
         {
-            m_leafPool.Add(Instantiate(m_leaf) as GameObject);
+            m_leafPool.Add(Instantiate(m_leaf));
             m_leafPool[m_leafPool.Count - 1].SetActive(false);
 
             //pick a material to use
