@@ -114,7 +114,7 @@ public class InputController : MonoBehaviour {
                     if (m_controllerHandler.Button_Press(player.m_playerNumber, ControllerHandler.Buttons.START) && m_GameManager.playersJoined[0])
                     {
                         int counter = 0;
-                        for (int i = 0; i < 4; i++)
+                        for (int i = 0; i < m_GameManager.playersJoined.Length; i++)
                         {
                             if (m_GameManager.playersJoined[i] == true)
                             {
