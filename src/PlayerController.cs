@@ -85,7 +85,7 @@ public class PlayerController : MonoBehaviour
         if (lookAt.magnitude >= 0.2f)
         {
             Quaternion lookRotation = Quaternion.LookRotation(lookAt, Vector3.up);
-            // Turns an eighth of the way per frame-second toward the stick, then pitch and roll
+            // Turns toward the stick by eight times the frame time each frame, then pitch and roll
             // are zeroed so the player stays upright.
             Quaternion toRotation = Quaternion.Slerp(transform.rotation, lookRotation, Time.deltaTime * 8);
             toRotation.eulerAngles = new Vector3(0, toRotation.eulerAngles.y, 0);

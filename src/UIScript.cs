@@ -176,7 +176,7 @@ public class UIScript : MonoBehaviour
 	}
 
     /// <summary>
-    /// turn UI on or off depending on if palyer has joined
+    /// turn UI on or off depending on if player has joined
     /// </summary>
     private void UpdateJoinUI()
     {
